@@ -1,0 +1,138 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CastlePlayer : MonoBehaviour {
+
+	//--------------------------------------------------
+	// publicメンバ変数(外部管理)
+	[System.NonSerialized]
+	public int level = 1;
+	[System.NonSerialized]
+	public int hp_max = 1;
+	[System.NonSerialized]
+	public int hp = 1;
+	[System.NonSerialized]
+	public int power = 1;
+	public int bs_hp = 10;
+	public int bs_power = 10;
+	public int up_hp = 1;
+	public int up_power = 1; 
+	private string status = string.Empty;
+
+	private float mx;
+	private float my;
+	private int timer;
+	private HpBar hpBar;
+	private bool isEnd;
+
+	private BattleMgr battleMgr;
+	private MainMgr mainMgr;
+
+	//================================================== init
+	private void Awake () {
+		// インスタンス検索
+		battleMgr = FindObjectOfType<BattleMgr>();
+		mainMgr = FindObjectOfType<MainMgr>();
+	}
+
+	private void Start () {
+		// The player castle's level comes from skill[1] rather than the stage.
+		SetLevel(mainMgr.skill[1]);
+	}
+
+	//================================================== update
+	private void FixedUpdate () {
+		timer++;
+		if (status == "dead") {
+			transform.position += new Vector3(mx, my, 0f);
+			transform.Rotate(new Vector3(0f, 0f, 25f));
+			if (transform.position.x < -4.4f || transform.position.y > 7f) {
+				Destroy(this.gameObject);
+			}
+		}
+	}
+
+	public void SetLevel(int v) {
+		level = v;
+		hp_max = up_hp * level + bs_hp;
+		hp = hp_max;
+		power = up_power * level + bs_power;
+    	Vector3 ep =transform.position;
+		GameObject o = (GameObject)Resources.Load("Prefabs/HpBar");
+		if (o) {
+			GameObject i = Instantiate(o);
+			hpBar = i.GetComponent<HpBar>();
+			i.name = "HpBar";
+			Vector3 p = i.transform.position;
+			float h = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
+			p.x = ep.x;
+			p.y = p.y + ep.y + h / 2f + 0.02f;
+			i.transform.position += p;
+			i.transform.parent = transform;
+		}
+	}
+
+	//================================================== func
+	private void OnTriggerEnter2D(Collider2D other) {
+		if (other.tag == "enemy") {
+			// Knock-back strength: power minus the enemy weight, floored at 0.
+			float mx1 = power - other.GetComponent<Enemy>().weight;
+			if (mx1 < 0f) {
+				mx1 = 0f;
+			}
+			Enemy e = other.GetComponent<Enemy>();
+			battleMgr.isSeAttack = true;
+			// The castle takes a fifth of the enemy str, at least 1; str 12 gives 2, str 4 gives
+			// 1.
+			int ehp = (e.str / 5);
+			if (ehp <= 0) {
+				ehp = 1;
+			}
+			hp -= ehp;
+			if (hp <= 0) {
+				hp = 0;
+				SetDead();
+			}
+			hpBar.SetBar((float)hp / (float)hp_max);
+			// Knock-back grows 0.001 per point and is capped; mx1 = 300 gives x 0.12 (capped from
+			// 0.32) and y 0.5 (capped from 0.55).
+			float emx = 0.02f + mx1 * 0.001f;
+			if (emx > 0.12f) {
+				emx = 0.12f;
+			}
+			float emy = 0.25f + mx1 * 0.001f;
+			if (emy > 0.5f) {
+				emy = 0.5f;
+			}
+			// The hit only pushes the enemy back, dealing 0 hp.
+			int ihp = 0;
+			e.SetDamage(ihp, emx, emy);
+			string rs = "Slash";
+			GameObject o = (GameObject)Resources.Load("Prefabs/Common/" + rs);
+			if (o) {
+				GameObject i = Instantiate(o);
+				Vector3 v1 = transform.position;
+				Vector3 v2 = other.transform.position;
+				Vector3 v3 = new Vector3(0f, 0f, 0f);
+				// The slash effect appears halfway between the castle and the enemy.
+				v3.x = (v1.x + v2.x) / 2f;
+				v3.y = (v1.y + v2.y) / 2f;
+				i.transform.position = v3;
+			}
+		}
+	}
+
+	public void SetDead() {
+		if (status == "dead") {
+			return;
+		}
+		battleMgr.isSeDead = true;
+		status = "dead";
+		GetComponent<BoxCollider2D>().enabled = false;
+		// The dead castle flies up and to the left, the opposite way to enemies.
+		mx = -0.1f;
+		my = 0.1f;
+		timer = 0;
+		battleMgr.ExecLose();
+	}
+}
