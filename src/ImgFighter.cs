@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Holds references to the lobby and its parent fighter box; the click does nothing.
+/// The image of a fighter box: a click shows that fighter's level and stats in the lobby message.
 /// </summary>
 public class ImgFighter : MonoBehaviour {
 
@@ -25,5 +25,6 @@ public class ImgFighter : MonoBehaviour {
 
 	// クリック時
 	public void OnClick() {
+		this.lobbyMgr.SetFighterInfo(this.boxFighterContent.fighter_id, this.boxFighterContent.fighter_name);
 	}
 }
