@@ -177,7 +177,8 @@ namespace UnityEngine {
 		}
 	}
 
-	public class Transform : Component {
+	// Enumerates its children, as Unity's does.
+	public class Transform : Component, IEnumerable {
 		internal readonly List<Transform> children = new List<Transform>();
 		private Transform parentTransform;
 		private Vector3 local;
@@ -230,6 +231,10 @@ namespace UnityEngine {
 
 		public void Rotate(Vector3 eulers) {
 			eulerAngles = eulerAngles + eulers;
+		}
+
+		public IEnumerator GetEnumerator() {
+			return children.ToList().GetEnumerator();
 		}
 	}
 }
