@@ -84,7 +84,7 @@ public class JobTests : GameTest {
 		}
 		Assert.Equal(1, Main.flag[1]);
 		Assert.Equal("REST 0", Text("Battle/BattleHeader/TextRestEnemy"));
-		Assert.True(fighter.transform.Find("HpBar/HpBarBar") == null || fighter.transform.Find("HpBar").Find("HpBarBar").localScale.x < 1f);
+		Assert.True(fighter.transform.Find("HpBar").Find("HpBarBar").localScale.x < 1f);
 		Assert.NotNull(GameObject.Find("Battle/BattleBox/Parts/TextClear(Clone)"));
 		Step(80);
 		Assert.Equal(10, Main.gold);
@@ -312,8 +312,18 @@ public class JobTests : GameTest {
 		Assert.StartsWith("1:0:1:0", exported);
 		Assert.EndsWith(":42", exported);
 
-		Assert.Null(EngineHost.Set("MainMgr", "MainMgr", "text_import", exported.Replace(":42", ":777")));
+		// Sound, 32 fighter levels, 32 skills, 32 flags and gold, in that order.
+		string[] fields = Enumerable.Repeat("0", 98).ToArray();
+		fields[2] = "5";
+		fields[35] = "3";
+		fields[66] = "4";
+		fields[97] = "777";
+		Assert.Null(EngineHost.Set("MainMgr", "MainMgr", "text_import", string.Join(":", fields)));
 		Step(60);
+		Assert.Equal(0, Main.settingSound);
+		Assert.Equal(5, Main.fighter_level[1]);
+		Assert.Equal(3, Main.skill[2]);
+		Assert.Equal(4, Main.flag[1]);
 		Assert.Equal(777, Main.gold);
 		Assert.Equal(string.Empty, Main.text_import);
 	}
