@@ -23,14 +23,13 @@ namespace UnityEngine {
 			return (T)(Object)EngineHost.Instantiate((GameObject)(Object)original);
 		}
 
+		// The scripts destroy and keep whole objects only.
 		public static void Destroy(Object obj) {
-			Component c = obj as Component;
-			EngineHost.Destroy(c != null ? c.gameObject : (GameObject)obj);
+			EngineHost.Destroy((GameObject)obj);
 		}
 
 		public static void DontDestroyOnLoad(Object obj) {
-			Component c = obj as Component;
-			(c != null ? c.gameObject : (GameObject)obj).keep = true;
+			((GameObject)obj).keep = true;
 		}
 
 		// Active objects only.
