@@ -90,8 +90,8 @@ public class LobbyMgr : MonoBehaviour {
 
 	// ファイター情報
 	public void SetFighterInfo(int fighter_id = 1, string fighter_name = "") {
-		// Level 0 means locked. This index is fighter_id, unlike the fighter_id - 1 used in
-		// BoxFighterContent.
+		// Level 0 means locked. fighter_level is indexed by fighter_id, as in BoxFighterContent,
+		// where fighter_id - 1 is the fighter before.
 		if (mainMgr.fighter_level[fighter_id] == 0) {
 			// 開放されていない
 			string text = "まだ未開放です。";

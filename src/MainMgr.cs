@@ -102,10 +102,15 @@ public class MainMgr : MonoBehaviour {
 			// importがあれば読み込む
 			if( text_import != string.Empty ) {
 				// An import needs at least 98 numeric fields, in export order, split by space,
-				// comma, period, colon or tab. Two separators in a row leave an empty field, and
-				// int.Parse throws on it.
+				// comma, period, colon or tab. Two separators in a row leave an empty field. A text
+				// that falls short is dropped and changes nothing.
 				char[] delimiterChars = { ' ', ',', '.', ':', '\t' };
 				string[] textArry = text_import.Split(delimiterChars);
+				int fields = 2 + fighter_level.Length + skill.Length + flag.Length;
+				if( textArry.Length < fields || Array.FindIndex( textArry, 0, fields, s => !int.TryParse( s, out _ ) ) >= 0 ) {
+					text_import = string.Empty;
+					return;
+				}
 				int cnt = 0;
 				settingSound = int.Parse ( textArry[cnt] ); cnt++;
 				for( int i=0; i<fighter_level.Length; i++ ) {
@@ -118,8 +123,6 @@ public class MainMgr : MonoBehaviour {
 					flag[i] = int.Parse ( textArry[cnt] ); cnt++;
 				}
 				gold = int.Parse( textArry[cnt] );
-				// Cleared only after every field has parsed. An import that throws stays in place
-				// and is attempted again on each 60-tick pass.
 				text_import = string.Empty;
 			}
 		}

@@ -326,6 +326,16 @@ public class JobTests : GameTest {
 		Assert.Equal(4, Main.flag[1]);
 		Assert.Equal(777, Main.gold);
 		Assert.Equal(string.Empty, Main.text_import);
+
+		// A text with too few fields, or with two separators in a row, is dropped whole, once.
+		fields[2] = "9";
+		fields[50] = string.Empty;
+		foreach (string text in new[] { "1:0:9", string.Join(":", fields) }) {
+			Main.text_import = text;
+			Step(60);
+			Assert.Equal(string.Empty, Main.text_import);
+			Assert.Equal(5, Main.fighter_level[1]);
+		}
 	}
 
 	[Fact]

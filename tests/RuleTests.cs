@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: the ad reward, the save text, stats and prices, and the ends of
+/// The rules that the jobs rest on: the ad reward, stats and prices, and the ends of
 /// a battle.
 /// </summary>
 public class RuleTests : GameTest {
@@ -21,16 +21,6 @@ public class RuleTests : GameTest {
 		}
 		Main.flag[1] = 0;
 		Assert.Equal(0, Main.AdsGetGold());
-	}
-
-	[Fact]
-	public void SaveTextThatFailsToParseStaysAndChangesNoGold() {
-		PlayerPrefs.SetInt("gold", 42);
-		Boot();
-		Main.text_import = "1::2";
-		Step(120);
-		Assert.Equal("1::2", Main.text_import);
-		Assert.Equal(42, Main.gold);
 	}
 
 	[Fact]
