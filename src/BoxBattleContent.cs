@@ -46,9 +46,9 @@ public class BoxBattleContent : MonoBehaviour
 		string enemyPath = "Prefabs/Enemy/" + enemy_code;
 		// An enemy prefab is spawned only to borrow its sprite for the UI image and is then
 		// destroyed. If the prefab is missing, the image is left unchanged.
-		GameObject enemyBrefab = (GameObject)Resources.Load(enemyPath);
-		if (enemyBrefab) {
-			GameObject enemyGo = Instantiate(enemyBrefab);
+		GameObject enemyPrefab = (GameObject)Resources.Load(enemyPath);
+		if (enemyPrefab) {
+			GameObject enemyGo = Instantiate(enemyPrefab);
 			SpriteRenderer enemySr = enemyGo.GetComponent<SpriteRenderer>();
 
 			// Expects child objects named TextTitle, TextMessage and ImageEnemy.

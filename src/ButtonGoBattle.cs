@@ -19,8 +19,8 @@ public class ButtonGoBattle : MonoBehaviour
 	{
 		// The button must be a direct child of a BoxBattleContent board, which supplies the stage
 		// id.
-		GameObject boardBrefab = this.gameObject.transform.parent.gameObject;
-		BoxBattleContent boardBattle = boardBrefab.GetComponent<BoxBattleContent>();
+		GameObject board = this.gameObject.transform.parent.gameObject;
+		BoxBattleContent boardBattle = board.GetComponent<BoxBattleContent>();
 
 		int stage_id = boardBattle.stage_id;
 

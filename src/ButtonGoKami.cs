@@ -19,8 +19,8 @@ public class ButtonGoKami : MonoBehaviour
 	{
 		// The button must be a direct child of a BoxKamiContent board. Both the stage id and the
 		// kami code are read from it and passed on.
-		GameObject boardBrefab = this.gameObject.transform.parent.gameObject;
-		BoxKamiContent kami = boardBrefab.GetComponent<BoxKamiContent>();
+		GameObject board = this.gameObject.transform.parent.gameObject;
+		BoxKamiContent kami = board.GetComponent<BoxKamiContent>();
 
 		int stage_id = kami.stage_id;
         string kami_code = kami.kami_code;

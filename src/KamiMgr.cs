@@ -21,10 +21,10 @@ public class KamiMgr : MonoBehaviour
 
 		// 現在のかみを探して表示
 		string path = "Prefabs/Kamis/" + mainMgr.kami_code;
-		GameObject kamiBrefab = (GameObject)Resources.Load(path);
+		GameObject kamiPrefab = (GameObject)Resources.Load(path);
 
-		if (kamiBrefab) {
-			GameObject obj = Instantiate(kamiBrefab);
+		if (kamiPrefab) {
+			GameObject obj = Instantiate(kamiPrefab);
 			Kami kami = obj.GetComponent<Kami>();
 			TextMessage.text = kami.GetMessage();
 			obj.transform.parent = transform;

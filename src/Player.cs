@@ -306,11 +306,11 @@ public class Player : MonoBehaviour
 		transform.position = v2;
 
 		// HpBar
-		GameObject borBrefab = (GameObject)Resources.Load("Prefabs/HpBar");
+		GameObject barPrefab = (GameObject)Resources.Load("Prefabs/HpBar");
 		// A new bar is created on every SetLevel call. It is placed half the sprite height plus
 		// 0.02 above the fighter and parented so it follows.
-		if (borBrefab) {
-			GameObject obj = Instantiate(borBrefab);
+		if (barPrefab) {
+			GameObject obj = Instantiate(barPrefab);
 			hpBar = obj.GetComponent<HpBar>();
 			obj.name = "HpBar";
 			Vector3 objPos = obj.transform.position;
@@ -424,9 +424,9 @@ public class Player : MonoBehaviour
 			eny.SetDamage(damage, tmx, tmy);
 
 			// 斬撃エフェクトを表示
-			GameObject slashBrefab = (GameObject)Resources.Load("Prefabs/Common/" + striking_type);
-			if (slashBrefab) {
-				GameObject obj = Instantiate(slashBrefab);
+			GameObject slashPrefab = (GameObject)Resources.Load("Prefabs/Common/" + striking_type);
+			if (slashPrefab) {
+				GameObject obj = Instantiate(slashPrefab);
 				Vector3 playerPos = gameObject.transform.position;
 				Vector3 enemyPos = other.transform.position;
 				Vector3 pos = new Vector3(0, 0, 0);
@@ -479,9 +479,9 @@ public class Player : MonoBehaviour
 			eny.SetDamage(damage);
 
 			// 斬撃エフェクトを表示
-			GameObject slashBrefab = (GameObject)Resources.Load("Prefabs/Common/" + striking_type);
-			if (slashBrefab) {
-				GameObject obj = Instantiate(slashBrefab);
+			GameObject slashPrefab = (GameObject)Resources.Load("Prefabs/Common/" + striking_type);
+			if (slashPrefab) {
+				GameObject obj = Instantiate(slashPrefab);
 				Vector3 playerPos = gameObject.transform.position;
 				Vector3 enemyPos = other.transform.position;
 				Vector3 pos = new Vector3(0, 0, 0);
