@@ -62,7 +62,7 @@ public class BattleMgr : MonoBehaviour {
 		buttonMenuExit = FindObjectOfType<ButtonMenuExit>();
 		battleParts = GameObject.Find("Battle/BattleBox/Parts");
 		battleHeader = GameObject.Find("Battle/BattleHeader");
-		string data_local = "enemy";
+		string enemy_name_local = "enemy";
 		string enemy_code_local = "Tofu01";
 		// If the stage has several rows, the name and header sprite come from the last one; with
 		// no rows they stay "enemy" and "Tofu01".
@@ -72,31 +72,31 @@ public class BattleMgr : MonoBehaviour {
 			DataTable dt2 = Tool.mainDB.ExecuteQuery("SELECT * FROM enemy WHERE enemy_code = '" + enemy_code_local.Replace("'", "''") + "'");
 			foreach (DataRow dr2 in dt2.Rows) {
 				if (Application.systemLanguage == SystemLanguage.Japanese) {
-					data_local = (string)dr2["name"];
+					enemy_name_local = (string)dr2["name"];
 				} else {
-					data_local = (string)dr2["name_en"];
+					enemy_name_local = (string)dr2["name_en"];
 				}
 			}
 		}
-		TextMessageEnemy.text = data_local;
+		TextMessageEnemy.text = enemy_name_local;
 		if (Application.systemLanguage == SystemLanguage.Japanese) {
 			TextMessagePlayer.text = "とうふぐん";
 		} else {
 			TextMessagePlayer.text = "TOFU";
 		}
 		// A missing prefab leaves the header without an enemy picture and raises no error.
-		GameObject o = (GameObject)Resources.Load("Prefabs/Enemy/" + enemy_code_local);
-		if (o) {
-			GameObject i = Instantiate(o);
-			i.name = "HeaderEnemy";
-			i.transform.parent = battleHeader.transform;
-			i.tag = "Untagged";
-			i.transform.position = headerEnemyPosition;
+		GameObject prefabObj = (GameObject)Resources.Load("Prefabs/Enemy/" + enemy_code_local);
+		if (prefabObj) {
+			GameObject obj = Instantiate(prefabObj);
+			obj.name = "HeaderEnemy";
+			obj.transform.parent = battleHeader.transform;
+			obj.tag = "Untagged";
+			obj.transform.position = headerEnemyPosition;
 			// Boss prefabs are drawn at half scale in the header.
 			if (enemy_code_local.Contains("Boss")) {
-				i.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+				obj.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
 			}
-			SpriteRenderer sr = i.GetComponent<SpriteRenderer>();
+			SpriteRenderer sr = obj.GetComponent<SpriteRenderer>();
 			sr.sortingLayerName = "dim";
 		}
 		// Both counts must be filled before the second RefreshParams so the rest labels start
@@ -164,13 +164,13 @@ public class BattleMgr : MonoBehaviour {
 			if (mainMgr.fighter_level[i] <= 0) {
 				continue;
 			}
-			GameObject o = (GameObject)Resources.Load("Prefabs/Fighter/Fighter_" + i.ToString());
-			if (o) {
+			GameObject prefabObj = (GameObject)Resources.Load("Prefabs/Fighter/Fighter_" + i.ToString());
+			if (prefabObj) {
 				player_cnt++;
-				GameObject i1 = Instantiate(o);
-				Player p = i1.GetComponent<Player>();
-				i1.name = "Fighter_" + i.ToString();
-				i1.transform.parent = battleParts.transform;
+				GameObject obj = Instantiate(prefabObj);
+				Player p = obj.GetComponent<Player>();
+				obj.name = "Fighter_" + i.ToString();
+				obj.transform.parent = battleParts.transform;
 				p.InitParams(i);
 			}
 		}
@@ -181,13 +181,13 @@ public class BattleMgr : MonoBehaviour {
 		foreach (DataRow dr1 in dt1.Rows) {
 			// cnt is parsed on every pass; a non-numeric value throws, and 0 spawns none.
 			for (int i = 1; i <= int.Parse((string)dr1["cnt"]); i++) {
-				GameObject o = (GameObject)Resources.Load("Prefabs/Enemy/" + (string)dr1["enemy_code"]);
-				if (o) {
-					GameObject i1 = Instantiate(o);
-					Enemy e = i1.GetComponent<Enemy>();
+				GameObject prefabObj = (GameObject)Resources.Load("Prefabs/Enemy/" + (string)dr1["enemy_code"]);
+				if (prefabObj) {
+					GameObject obj = Instantiate(prefabObj);
+					Enemy e = obj.GetComponent<Enemy>();
 					// Names repeat across stage rows, since i restarts at 1 for each enemy code.
-					i1.name = "Enemy_" + i.ToString();
-					i1.transform.parent = battleParts.transform;
+					obj.name = "Enemy_" + i.ToString();
+					obj.transform.parent = battleParts.transform;
 					DataTable dt2 = Tool.mainDB.ExecuteQuery("SELECT * FROM enemy WHERE enemy_code = '" + ((string)dr1["enemy_code"]).Replace("'", "''") + "'");
 					foreach (DataRow dr2 in dt2.Rows) {
 						// With no matching enemy row the prefab keeps its defaults of 1 before
@@ -263,17 +263,17 @@ public class BattleMgr : MonoBehaviour {
 		isSeAttack = true;
 		// Click damage is 1 plus skill[2], dealt to every enemy at once; for example skill[2] = 4
 		// deals 5 to each.
-		int ihp = 1 + mainMgr.skill[2];
+		int damage = 1 + mainMgr.skill[2];
 		GameObject[] enemys = GameObject.FindGameObjectsWithTag("enemy");
 		foreach (GameObject o in enemys) {
 			Enemy e = o.GetComponent<Enemy>();
-			e.SetClickDamage(ihp);
+			e.SetClickDamage(damage);
 		}
-		GameObject o1 = (GameObject)Resources.Load("Prefabs/Common/Slash");
-		if (o1) {
-			GameObject i1 = Instantiate(o1);
-			i1.transform.position = headerEnemyPosition;
-			i1.transform.localScale = new Vector3(2f, 2f, 1f);
+		GameObject prefabObj = (GameObject)Resources.Load("Prefabs/Common/Slash");
+		if (prefabObj) {
+			GameObject obj = Instantiate(prefabObj);
+			obj.transform.position = headerEnemyPosition;
+			obj.transform.localScale = new Vector3(2f, 2f, 1f);
 		}
 	}
 
@@ -288,10 +288,10 @@ public class BattleMgr : MonoBehaviour {
 			Player p = o.GetComponent<Player>();
 			p.GoExit();
 		}
-		GameObject o1 = (GameObject)Resources.Load("Prefabs/Common/TextEscape");
-		if (o1) {
-			GameObject i1 = Instantiate(o1);
-			i1.transform.parent = battleParts.transform;
+		GameObject prefabObj = (GameObject)Resources.Load("Prefabs/Common/TextEscape");
+		if (prefabObj) {
+			GameObject obj = Instantiate(prefabObj);
+			obj.transform.parent = battleParts.transform;
 		}
 		// Set last, after the Exec guard has passed, so FixedUpdate returns to the lobby 50 steps
 		// later.
@@ -325,10 +325,10 @@ public class BattleMgr : MonoBehaviour {
 			Enemy e = o.GetComponent<Enemy>();
 			e.SetDead();
 		}
-		GameObject o1 = (GameObject)Resources.Load("Prefabs/Common/TextClear");
-		if (o1) {
-			GameObject i1 = Instantiate(o1);
-			i1.transform.parent = battleParts.transform;
+		GameObject prefabObj = (GameObject)Resources.Load("Prefabs/Common/TextClear");
+		if (prefabObj) {
+			GameObject obj = Instantiate(prefabObj);
+			obj.transform.parent = battleParts.transform;
 		}
 		mode_local = "clear";
 		timer = 0;
@@ -350,10 +350,10 @@ public class BattleMgr : MonoBehaviour {
 			Player p = o.GetComponent<Player>();
 			p.SetDead();
 		}
-		GameObject o1 = (GameObject)Resources.Load("Prefabs/Common/TextLose");
-		if (o1) {
-			GameObject i1 = Instantiate(o1);
-			i1.transform.parent = battleParts.transform;
+		GameObject prefabObj = (GameObject)Resources.Load("Prefabs/Common/TextLose");
+		if (prefabObj) {
+			GameObject obj = Instantiate(prefabObj);
+			obj.transform.parent = battleParts.transform;
 		}
 		mode_local = "lose";
 		timer = 0;

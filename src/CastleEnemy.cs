@@ -62,19 +62,19 @@ public class CastleEnemy : MonoBehaviour {
 		hp_max = up_hp * level + bs_hp;
 		hp = hp_max;
 		power = up_power * level + bs_power;
-    	Vector3 ep =transform.position;
-		GameObject o = (GameObject)Resources.Load("Prefabs/HpBar");
-		if (o) {
-			GameObject i = Instantiate(o);
-			hpBar = i.GetComponent<HpBar>();
-			i.name = "HpBar";
-			Vector3 p = i.transform.position;
-			float h = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
-			p.x = ep.x;
+    	Vector3 pos =transform.position;
+		GameObject barPrefab = (GameObject)Resources.Load("Prefabs/HpBar");
+		if (barPrefab) {
+			GameObject obj = Instantiate(barPrefab);
+			hpBar = obj.GetComponent<HpBar>();
+			obj.name = "HpBar";
+			Vector3 objPos = obj.transform.position;
+			float sizeY = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
+			objPos.x = pos.x;
 			// Places the bar 0.02 above the top edge of the sprite.
-			p.y = p.y + ep.y + h / 2f + 0.02f;
-			i.transform.position += p;
-			i.transform.parent = transform;
+			objPos.y = objPos.y + pos.y + sizeY / 2f + 0.02f;
+			obj.transform.position += objPos;
+			obj.transform.parent = transform;
 		}
 	}
 

@@ -57,18 +57,18 @@ public class CastlePlayer : MonoBehaviour {
 		hp_max = up_hp * level + bs_hp;
 		hp = hp_max;
 		power = up_power * level + bs_power;
-    	Vector3 ep =transform.position;
-		GameObject o = (GameObject)Resources.Load("Prefabs/HpBar");
-		if (o) {
-			GameObject i = Instantiate(o);
-			hpBar = i.GetComponent<HpBar>();
-			i.name = "HpBar";
-			Vector3 p = i.transform.position;
-			float h = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
-			p.x = ep.x;
-			p.y = p.y + ep.y + h / 2f + 0.02f;
-			i.transform.position += p;
-			i.transform.parent = transform;
+    	Vector3 pos =transform.position;
+		GameObject barPrefab = (GameObject)Resources.Load("Prefabs/HpBar");
+		if (barPrefab) {
+			GameObject obj = Instantiate(barPrefab);
+			hpBar = obj.GetComponent<HpBar>();
+			obj.name = "HpBar";
+			Vector3 objPos = obj.transform.position;
+			float sizeY = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
+			objPos.x = pos.x;
+			objPos.y = objPos.y + pos.y + sizeY / 2f + 0.02f;
+			obj.transform.position += objPos;
+			obj.transform.parent = transform;
 		}
 	}
 
@@ -76,48 +76,46 @@ public class CastlePlayer : MonoBehaviour {
 	private void OnTriggerEnter2D(Collider2D other) {
 		if (other.tag == "enemy") {
 			// Knock-back strength: power minus the enemy weight, floored at 0.
-			float mx1 = power - other.GetComponent<Enemy>().weight;
-			if (mx1 < 0f) {
-				mx1 = 0f;
+			float tMass = power - other.GetComponent<Enemy>().weight;
+			if (tMass < 0f) {
+				tMass = 0f;
 			}
 			Enemy e = other.GetComponent<Enemy>();
 			battleMgr.isSeAttack = true;
 			// The castle takes a fifth of the enemy str, at least 1; str 12 gives 2, str 4 gives
 			// 1.
-			int ehp = (e.str / 5);
-			if (ehp <= 0) {
-				ehp = 1;
+			int damage = (e.str / 5);
+			if (damage <= 0) {
+				damage = 1;
 			}
-			hp -= ehp;
+			hp -= damage;
 			if (hp <= 0) {
 				hp = 0;
 				SetDead();
 			}
 			hpBar.SetBar((float)hp / (float)hp_max);
-			// Knock-back grows 0.001 per point and is capped; mx1 = 300 gives x 0.12 (capped from
-			// 0.32) and y 0.5 (capped from 0.55).
-			float emx = 0.02f + mx1 * 0.001f;
-			if (emx > 0.12f) {
-				emx = 0.12f;
+			// Knock-back grows 0.001 per point and is capped; tMass = 300 gives x 0.12 (capped
+			// from 0.32) and y 0.5 (capped from 0.55).
+			float tmx = 0.02f + tMass * 0.001f;
+			if (tmx > 0.12f) {
+				tmx = 0.12f;
 			}
-			float emy = 0.25f + mx1 * 0.001f;
-			if (emy > 0.5f) {
-				emy = 0.5f;
+			float tmy = 0.25f + tMass * 0.001f;
+			if (tmy > 0.5f) {
+				tmy = 0.5f;
 			}
 			// The hit only pushes the enemy back, dealing 0 hp.
-			int ihp = 0;
-			e.SetDamage(ihp, emx, emy);
-			string rs = "Slash";
-			GameObject o = (GameObject)Resources.Load("Prefabs/Common/" + rs);
-			if (o) {
-				GameObject i = Instantiate(o);
-				Vector3 v1 = transform.position;
-				Vector3 v2 = other.transform.position;
-				Vector3 v3 = new Vector3(0f, 0f, 0f);
+			e.SetDamage(0, tmx, tmy);
+			GameObject slashPrefab = (GameObject)Resources.Load("Prefabs/Common/Slash");
+			if (slashPrefab) {
+				GameObject obj = Instantiate(slashPrefab);
+				Vector3 castlePos = transform.position;
+				Vector3 enemyPos = other.transform.position;
+				Vector3 pos = new Vector3(0f, 0f, 0f);
 				// The slash effect appears halfway between the castle and the enemy.
-				v3.x = (v1.x + v2.x) / 2f;
-				v3.y = (v1.y + v2.y) / 2f;
-				i.transform.position = v3;
+				pos.x = (castlePos.x + enemyPos.x) / 2f;
+				pos.y = (castlePos.y + enemyPos.y) / 2f;
+				obj.transform.position = pos;
 			}
 		}
 	}

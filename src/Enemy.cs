@@ -135,17 +135,17 @@ public class Enemy : MonoBehaviour {
 		weight += (int)Random.Range((float)weight * -0.1f, (float)weight * 0.1f);
 		power += (int)Random.Range((float)power * -0.1f, (float)power * 0.1f);
 		transform.localScale = new Vector3(0.5f, 0.5f, 1f);
-		GameObject o = (GameObject)Resources.Load("Prefabs/HpBar");
-		if (o) {
-			GameObject i = Instantiate(o);
-			hpBar = i.GetComponent<HpBar>();
-			i.name = "HpBar";
-			Vector3 p = i.transform.position;
-			float h = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
-			p.x = pos.x;
-			p.y = p.y + pos.y + h / 2f + 0.02f;
-			i.transform.position += p;
-			i.transform.parent = transform;
+		GameObject barPrefab = (GameObject)Resources.Load("Prefabs/HpBar");
+		if (barPrefab) {
+			GameObject obj = Instantiate(barPrefab);
+			hpBar = obj.GetComponent<HpBar>();
+			obj.name = "HpBar";
+			Vector3 objPos = obj.transform.position;
+			float sizeY = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
+			objPos.x = pos.x;
+			objPos.y = objPos.y + pos.y + sizeY / 2f + 0.02f;
+			obj.transform.position += objPos;
+			obj.transform.parent = transform;
 		}
 		status = "move";
 	}

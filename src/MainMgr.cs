@@ -222,9 +222,9 @@ public class MainMgr : MonoBehaviour {
 	
 	//-----------------------------------------------
 	public void RemoveLobby () {
-		GameObject prefab = GameObject.Find ("Lobby");
-		if( !!prefab ) {
-			Destroy(prefab);
+		GameObject obj = GameObject.Find ("Lobby");
+		if( !!obj ) {
+			Destroy(obj);
 		}
 	}
 	
@@ -241,9 +241,9 @@ public class MainMgr : MonoBehaviour {
 	
 	//-----------------------------------------------
 	public void RemoveBattle () {
-		GameObject prefab = GameObject.Find ("Battle");
-		if( !!prefab ) {
-			Destroy(prefab);
+		GameObject obj = GameObject.Find ("Battle");
+		if( !!obj ) {
+			Destroy(obj);
 		}
 	}
 	
@@ -260,9 +260,9 @@ public class MainMgr : MonoBehaviour {
 	
 	//-----------------------------------------------
 	public void RemoveKami () {
-		GameObject prefab = GameObject.Find ("Kami");
-		if( !!prefab ) {
-			Destroy(prefab);
+		GameObject obj = GameObject.Find ("Kami");
+		if( !!obj ) {
+			Destroy(obj);
 		}
 	}
 
@@ -279,9 +279,9 @@ public class MainMgr : MonoBehaviour {
 	
 	//-----------------------------------------------
 	public void RemoveEnding () {
-		GameObject prefab = GameObject.Find ("Ending");
-		if( !!prefab ) {
-			Destroy(prefab);
+		GameObject obj = GameObject.Find ("Ending");
+		if( !!obj ) {
+			Destroy(obj);
 		}
 	}
 
