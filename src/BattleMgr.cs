@@ -47,8 +47,6 @@ public class BattleMgr : MonoBehaviour {
 	private void Awake() {
 		// インスタンス（１つ）
 		mainMgr = FindObjectOfType<MainMgr>();
-		// Only "main" survives; the "init" assignment is overwritten at once.
-		mode_local = "init";
 		mode_local = "main";
 		// Runs before Start has counted anyone, so the rest counts show 0 until Start refreshes
 		// them again.

@@ -70,8 +70,8 @@ public class BoxFighterContent : MonoBehaviour {
 		if (prefabObj) {
 			// The fighter prefab is only built to borrow its sprite, then destroyed at once.
 			GameObject player = Instantiate(prefabObj);
-			SpriteRenderer renderer = (SpriteRenderer) player.GetComponent<SpriteRenderer>();
-			Image image = (Image) this.transform.Find("ImageFighter").GetComponent<Image>();
+			SpriteRenderer renderer = player.GetComponent<SpriteRenderer>();
+			Image image = this.transform.Find("ImageFighter").GetComponent<Image>();
 			image.sprite = renderer.sprite;
 			Destroy(player);
 		}

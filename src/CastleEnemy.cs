@@ -85,7 +85,7 @@ public class CastleEnemy : MonoBehaviour {
 			SetDead();
 		}
 		// Throws if the HpBar prefab failed to load, since hpBar stays null.
-		hpBar.SetBar((float)hp / (float)hp_max);
+		hpBar.SetBar((float)hp / hp_max);
 	}
 
 	public void SetDead() {

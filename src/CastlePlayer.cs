@@ -93,7 +93,7 @@ public class CastlePlayer : MonoBehaviour {
 				hp = 0;
 				SetDead();
 			}
-			hpBar.SetBar((float)hp / (float)hp_max);
+			hpBar.SetBar((float)hp / hp_max);
 			// Knock-back grows 0.001 per point and is capped; tMass = 300 gives x 0.12 (capped
 			// from 0.32) and y 0.5 (capped from 0.55).
 			float tmx = 0.02f + tMass * 0.001f;

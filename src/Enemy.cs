@@ -123,17 +123,17 @@ public class Enemy : MonoBehaviour {
 		transform.position = pos;
 		// hp_max is rebuilt from hp with up to ±10% of hp_max; both are the database hp, so 100
 		// gives 90 to 110.
-		hp_max = hp + (int)Random.Range((float)hp_max * -0.1f, (float)hp_max * 0.1f);
+		hp_max = hp + (int)Random.Range(hp_max * -0.1f, hp_max * 0.1f);
 		hp = hp_max;
 		// Each stat varies up to ±10%, cut toward zero by the int cast; values under 10 never
 		// change.
-		str += (int)Random.Range((float)str * -0.1f, (float)str * 0.1f);
-		def += (int)Random.Range((float)def * -0.1f, (float)def * 0.1f);
-		speed += (int)Random.Range((float)speed * -0.1f, (float)speed * 0.1f);
-		acceleration += (int)Random.Range((float)acceleration * -0.1f, (float)acceleration * 0.1f);
-		luck += (int)Random.Range((float)luck * -0.1f, (float)luck * 0.1f);
-		weight += (int)Random.Range((float)weight * -0.1f, (float)weight * 0.1f);
-		power += (int)Random.Range((float)power * -0.1f, (float)power * 0.1f);
+		str += (int)Random.Range(str * -0.1f, str * 0.1f);
+		def += (int)Random.Range(def * -0.1f, def * 0.1f);
+		speed += (int)Random.Range(speed * -0.1f, speed * 0.1f);
+		acceleration += (int)Random.Range(acceleration * -0.1f, acceleration * 0.1f);
+		luck += (int)Random.Range(luck * -0.1f, luck * 0.1f);
+		weight += (int)Random.Range(weight * -0.1f, weight * 0.1f);
+		power += (int)Random.Range(power * -0.1f, power * 0.1f);
 		transform.localScale = new Vector3(0.5f, 0.5f, 1f);
 		GameObject barPrefab = (GameObject)Resources.Load("Prefabs/HpBar");
 		if (barPrefab) {
@@ -166,7 +166,7 @@ public class Enemy : MonoBehaviour {
 			hp = 0;
 			SetDead();
 		}
-		hpBar.SetBar((float)hp / (float)hp_max);
+		hpBar.SetBar((float)hp / hp_max);
 	}
 	public void SetClickDamage(int dhp) {
 		if (status == "dead") {
@@ -177,7 +177,7 @@ public class Enemy : MonoBehaviour {
 			hp = 0;
 			SetDead();
 		}
-		hpBar.SetBar((float)hp / (float)hp_max);
+		hpBar.SetBar((float)hp / hp_max);
 	}
 
 	public void SetDead() {

@@ -112,8 +112,7 @@ public class LobbyMgr : MonoBehaviour {
 				Player playerObj = player.GetComponent<Player>();
 				playerObj.InitParams(fighter_id);
 
-				string message = string.Empty;
-				message = "Lv." + this.mainMgr.fighter_level[fighter_id] + " " + fighter_name + "\n";
+				string message = "Lv." + this.mainMgr.fighter_level[fighter_id] + " " + fighter_name + "\n";
 				message += "HP: " + Tool.GetIntToDispString(playerObj.hp_max) + " / ";
 				message += "STR: " + Tool.GetIntToDispString(playerObj.str) + " / ";
 				message += "DEF: " + Tool.GetIntToDispString(playerObj.def) + "\n";

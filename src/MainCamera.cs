@@ -4,7 +4,7 @@ public class MainCamera : MonoBehaviour {
 	// カメラサイズの補正を行う
 	void Awake () {
 		float targetAspect = 9.0f / 16.0f;
-		float windowAspect = (float)Screen.width / (float)Screen.height;
+		float windowAspect = (float)Screen.width / Screen.height;
 		float scale = windowAspect / targetAspect;
 		
 		// Screens narrower than 9:16 enlarge the orthographic size so the full width stays
@@ -17,9 +17,6 @@ public class MainCamera : MonoBehaviour {
 		}
 		
 		Camera camera = Camera.main;
-		var _os = camera.orthographicSize;
-		var _s = 1.0f/scale;
-		
-		camera.orthographicSize = _os * _s;
+		camera.orthographicSize *= 1.0f/scale;
 	}
 }

@@ -213,8 +213,8 @@ public class MainMgr : MonoBehaviour {
 		GameObject prefab = (GameObject)Resources.Load ("Prefabs/Lobby");
 		// The UnityEngine.Object bool conversion skips a missing prefab. The name is set so that
 		// RemoveLobby can find the instance.
-		if ( !!prefab ) {
-			GameObject obj = (GameObject)Instantiate(prefab);
+		if ( prefab ) {
+			GameObject obj = Instantiate(prefab);
 			obj.name = "Lobby";
 		}
 	}
@@ -223,7 +223,7 @@ public class MainMgr : MonoBehaviour {
 	//-----------------------------------------------
 	public void RemoveLobby () {
 		GameObject obj = GameObject.Find ("Lobby");
-		if( !!obj ) {
+		if( obj ) {
 			Destroy(obj);
 		}
 	}
@@ -232,8 +232,8 @@ public class MainMgr : MonoBehaviour {
 	//-----------------------------------------------
 	public void LoadBattle() {
 		GameObject prefab = (GameObject)Resources.Load ("Prefabs/Battle");
-		if ( !!prefab ) {
-			GameObject obj = (GameObject)Instantiate(prefab);
+		if ( prefab ) {
+			GameObject obj = Instantiate(prefab);
 			obj.name = "Battle";
 		}
 	}
@@ -242,7 +242,7 @@ public class MainMgr : MonoBehaviour {
 	//-----------------------------------------------
 	public void RemoveBattle () {
 		GameObject obj = GameObject.Find ("Battle");
-		if( !!obj ) {
+		if( obj ) {
 			Destroy(obj);
 		}
 	}
@@ -251,8 +251,8 @@ public class MainMgr : MonoBehaviour {
 	//-----------------------------------------------
 	public void LoadKami() {
 		GameObject prefab = (GameObject)Resources.Load ("Prefabs/Kami");
-		if ( !!prefab ) {
-			GameObject obj = (GameObject)Instantiate(prefab);
+		if ( prefab ) {
+			GameObject obj = Instantiate(prefab);
 			obj.name = "Kami";
 		}
 	}
@@ -261,7 +261,7 @@ public class MainMgr : MonoBehaviour {
 	//-----------------------------------------------
 	public void RemoveKami () {
 		GameObject obj = GameObject.Find ("Kami");
-		if( !!obj ) {
+		if( obj ) {
 			Destroy(obj);
 		}
 	}
@@ -270,8 +270,8 @@ public class MainMgr : MonoBehaviour {
 	//-----------------------------------------------
 	public void LoadEnding() {
 		GameObject prefab = (GameObject)Resources.Load ("Prefabs/Ending");
-		if ( !!prefab ) {
-			GameObject obj = (GameObject)Instantiate(prefab);
+		if ( prefab ) {
+			GameObject obj = Instantiate(prefab);
 			obj.name = "Ending";
 		}
 	}
@@ -280,7 +280,7 @@ public class MainMgr : MonoBehaviour {
 	//-----------------------------------------------
 	public void RemoveEnding () {
 		GameObject obj = GameObject.Find ("Ending");
-		if( !!obj ) {
+		if( obj ) {
 			Destroy(obj);
 		}
 	}
@@ -405,10 +405,10 @@ public class MainMgr : MonoBehaviour {
 				Enemy enemy;
 				foreach (DataRow dr2 in dTable2.Rows) {
 					go = (GameObject)Resources.Load("Prefabs/Enemy/"+(string)dr2["enemy_code"]);
-					if( !!go ) {
+					if( go ) {
 						// Only enemies with a prefab under Prefabs/Enemy are counted. The instance
 						// is destroyed right after.
-						enemyGo = (GameObject)Instantiate(go);
+						enemyGo = Instantiate(go);
 						enemy = enemyGo.GetComponent<Enemy>();
 
 						// このステージで取得できるゴールド

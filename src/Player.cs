@@ -239,30 +239,30 @@ public class Player : MonoBehaviour
 		if (mainMgr.skill[3] > 0) {
 			// Each skill point adds 10% of the stat, truncated. For example, skill 3 on hp_max 25
 			// gives 25 + 7 = 32.
-			hp_max += (int)((float)hp_max * ((float)mainMgr.skill[3] / 10));
+			hp_max += (int)(hp_max * ((float)mainMgr.skill[3] / 10));
 			// Hp is refilled after the bonus so the fighter starts at full health.
 			hp 				   = hp_max;
 		}
 		if (mainMgr.skill[4] > 0) {
-			str += (int)((float)str * ((float)mainMgr.skill[4] / 10));
+			str += (int)(str * ((float)mainMgr.skill[4] / 10));
 		}
 		if (mainMgr.skill[5] > 0) {
-			def += (int)((float)def * ((float)mainMgr.skill[5] / 10));
+			def += (int)(def * ((float)mainMgr.skill[5] / 10));
 		}
 		if (mainMgr.skill[6] > 0) {
-			speed += (int)((float)speed * ((float)mainMgr.skill[6] / 10));
+			speed += (int)(speed * ((float)mainMgr.skill[6] / 10));
 		}
 		if (mainMgr.skill[7] > 0) {
-			acceleration += (int)((float)acceleration * ((float)mainMgr.skill[7] / 10));
+			acceleration += (int)(acceleration * ((float)mainMgr.skill[7] / 10));
 		}
 		if (mainMgr.skill[8] > 0) {
-			luck += (int)((float)luck * ((float)mainMgr.skill[8] / 10));
+			luck += (int)(luck * ((float)mainMgr.skill[8] / 10));
 		}
 		if (mainMgr.skill[9] > 0) {
-			weight += (int)((float)weight * ((float)mainMgr.skill[9] / 10));
+			weight += (int)(weight * ((float)mainMgr.skill[9] / 10));
 		}
 		if (mainMgr.skill[10] > 0) {
-			power += (int)((float)power * ((float)mainMgr.skill[10] / 10));
+			power += (int)(power * ((float)mainMgr.skill[10] / 10));
 		}
 
 		// 念のため、確認
@@ -383,7 +383,7 @@ public class Player : MonoBehaviour
 				hp = 0;
 				SetDead();
 			}
-			hpBar.SetBar((float)hp / (float)hp_max);
+			hpBar.SetBar((float)hp / hp_max);
 
 			// Playerのここの計算は、敵への反動
 			// 攻撃力で初速が変わる(相手の体格が大きければ反動は小さい)
