@@ -1,5 +1,4 @@
 using UnityEngine;
-using Toast;
 
 /// <summary>
 /// One skill row in the lobby. The price grows linearly with the skill level, and the row's button

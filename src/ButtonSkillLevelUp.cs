@@ -1,5 +1,4 @@
 using UnityEngine;
-using Toast;
 
 /// <summary>
 /// Press-and-hold repeat buying for the parent BoxSkillContent. The first buy happens on press, and

@@ -1,4 +1,0 @@
-// Stand-in for the Toast plug-in: BoxSkillContent and ButtonSkillLevelUp import its namespace and
-// use nothing from it.
-namespace Toast {
-}
