@@ -6,8 +6,8 @@ using UnityEngine;
 public class TitleMgr : MonoBehaviour {
 	private int		timer = 0;
 	private int		state = 0;
-	private GameObject ObjCPTitle; 
-	private bool 	cptRenderer;
+	private GameObject objTextStart; 
+	private bool 	isTextStartShown;
 
 	
 	//-----------------------------------------------
@@ -27,12 +27,12 @@ public class TitleMgr : MonoBehaviour {
 	//-----------------------------------------------
 	// Use this for initialization
 	void Start () {
-		ObjCPTitle = GameObject.Find("Canvas/Panel/TextStart");
+		objTextStart = GameObject.Find("Canvas/Panel/TextStart");
 		Sound.LoadSe("se_start","se_start");
 
 		timer = 0;
 		state = 0;
-		cptRenderer = true;
+		isTextStartShown = true;
 	}
 	
 	
@@ -53,8 +53,8 @@ public class TitleMgr : MonoBehaviour {
 			// The text toggles on even ticks below 20, which is 10 toggles and ends visible. Ticks
 			// 20 to 40 idle, then the scene loads.
 			if( timer < 20 && (timer % 2) == 0 ) {
-				cptRenderer = !cptRenderer;
-				ObjCPTitle.SetActive(cptRenderer);
+				isTextStartShown = !isTextStartShown;
+				objTextStart.SetActive(isTextStartShown);
 			}
 			else
 			if( timer > 40 ) {
@@ -67,7 +67,7 @@ public class TitleMgr : MonoBehaviour {
 
 	//-----------------------------------------------
 	public void LogoMoveFinish() {
-		ObjCPTitle.SetActive(true);
+		objTextStart.SetActive(true);
 	}
 	
 	
