@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: the ad reward, stats and prices, and the ends of
+/// The rules that play rests on: the ad reward, stats and prices, and the ends of
 /// a battle.
 /// </summary>
 public class RuleTests : GameTest {

@@ -4,9 +4,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test for each job of the game, from the start, as a player plays it.
+/// One test for each thing the game does, from the start, as a player plays it.
 /// </summary>
-public class JobTests : GameTest {
+public class PlayTests : GameTest {
 	[Fact]
 	public void TitleBlinksTheStartTextThenOpensMainWithTheSavedVolume() {
 		PlayerPrefs.SetInt("settingSound", 0);
